@@ -116,7 +116,7 @@ namespace UnityEngine.AI
     /// <summary>Walks straight toward its destination on the ground plane at its speed.</summary>
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, acceleration = 8f, angularSpeed = 120f, stoppingDistance;
+        public float speed = 3.5f, acceleration = 8f, angularSpeed = 120f, stoppingDistance, baseOffset;
         public bool isStopped;
         public Vector3 velocity { get; private set; }
         public Vector3 destination { get; private set; }
@@ -129,12 +129,13 @@ namespace UnityEngine.AI
         internal void Tick()
         {
             velocity = Vector3.zero;
+            if (enabled) transform.position = new Vector3(transform.position.x, baseOffset, transform.position.z);
             if (!enabled || isStopped || !hasPath || Time.deltaTime <= 0f) return;
             Vector3 to = destination - transform.position;
             to.y = 0f;
             float dist = to.magnitude;
             if (dist <= stoppingDistance) return;
-            Vector3 step = to / dist * Math.Min(speed * Time.deltaTime, dist - stoppingDistance);
+            Vector3 step = to / dist * Math.Min(speed * Time.deltaTime, dist);
             transform.position += step;
             transform.rotation = Quaternion.LookRotation(to);
             velocity = step / Time.deltaTime;
