@@ -92,7 +92,7 @@ public static partial class Host
     {
         var sb = new StringBuilder();
         sb.Append("scenes: " + string.Join(", ", Engine.LoadedScenes) + "\n");
-        sb.Append($"timeScale: {Time.timeScale}  cursor: {(Cursor.visible ? "visible" : "hidden")} {Cursor.lockState}\n");
+        sb.Append($"timeScale: {Time.timeScale}  cursor: {(Cursor.visible && Cursor.lockState != CursorLockMode.Locked ? "visible" : "hidden")} {Cursor.lockState}\n");
         var player = GameObject.FindGameObjectWithTag("Player");
         if (player != null)
         {

@@ -24,4 +24,20 @@ public class MenuTests : GameTest
         Assert.True(Application.quitRequested);
         Assert.Empty(Engine.errors);
     }
+
+    [Fact]
+    public void EscapeTogglesAndBackToStartRestoresTime()
+    {
+        Play();
+        Do("key Escape\nwalk 0 1 1");
+        Assert.Equal(-5f, Find("Player").transform.position.z, 3);
+        Assert.Equal(0f, Get<CanvasGroup>("HUD").alpha);
+        Do("key Escape\nwait 0.1");
+        Assert.Equal(new[] { "Szene Terrain", "Szene 1" }, Engine.LoadedScenes);
+        Assert.Equal(1f, Get<CanvasGroup>("HUD").alpha);
+        Do("key Escape\nwait 0.1\npress Back to Start");
+        Assert.Equal(1f, Time.timeScale);
+        Play();
+        Assert.Equal(new[] { "Szene Terrain", "Szene 1" }, Engine.LoadedScenes);
+    }
 }
