@@ -11,7 +11,7 @@ public class WorldTests : GameTest
     static int Counted() => (int)typeof(TaskManager).GetField("bearsAlive", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(TaskManager.Instance);
     static Inventory Inv => Get<Inventory>("Player");
     static string Title => TextOf("TaskTitle");
-    static string Flat(Vector3 p) => $"goto {p.x.ToString(System.Globalization.CultureInfo.InvariantCulture)} {p.z.ToString(System.Globalization.CultureInfo.InvariantCulture)}";
+    static string Flat(Vector3 p) => System.FormattableString.Invariant($"goto {p.x} {p.z}");
 
     // ---- one test per job ----
     [Fact]
@@ -103,7 +103,7 @@ public class WorldTests : GameTest
         Assert.Equal("32", TextOf("WoodText"));
         Assert.Equal("+32 Wood", TextOf("PickupPopupText"));
         Do("wait 1.2\nkey H\nwait 0.1");
-        Assert.Equal("+28 Wood", Engine.All.Single(g => g.name == "PickupPopupText").GetComponent<TMPro.TMP_Text>().text);
+        Assert.Equal("+28 Wood", TextOf("PickupPopupText"));
         Do("key K\nwait 0.1\ngoto Meat(Clone)\nwait 0.1");
         Assert.Equal("2", TextOf("BeefText"));
         Do("key B\nkey C\nkey M\nwait 0.1");
