@@ -150,13 +150,14 @@ public static partial class Scenes
     {
         var bear = Obj("Bear", Vector3.zero);
         bear.layer = BearLayer;
-        Box(bear, new Vector3(1.2f, 2f, 2f), false, new Vector3(0f, 1f, 0f));
+        Box(bear, new Vector3(1.2f, 2f, 2f), false);
         Add<Renderer>(bear);
-        Add<NavMeshAgent>(bear);
+        // Like the player, the bear's pivot is its body's centre, one unit above the ground.
+        Add<NavMeshAgent>(bear, a => a.baseOffset = 1f);
         Add<Animator>(bear);
         Add<AudioSource>(bear);
         var canvas = Ui("BearCanvas", bear.transform);
-        canvas.transform.localPosition = new Vector3(0f, 2.5f, 0f);
+        canvas.transform.localPosition = new Vector3(0f, 1.5f, 0f);
         var bar = Add<Slider>(Ui("BearHealthBar", canvas.transform));
         var level = Text("BearLevelText", canvas.transform);
 

@@ -19,4 +19,6 @@ public abstract class GameTest
     protected static T Get<T>(string name) => Find(name).GetComponent<T>();
     protected static string TextOf(string name) => Get<TMP_Text>(name).text;
     protected static void Play() => Do("wait 2.1\npress Play\nwait 0.1");
+    /// <summary>For tests about something else than the bears' bites: the player outlasts them.</summary>
+    protected static void Tough() => Get<PlayerHealth>("Player").IncreaseMaxHealth(1000000);
 }

@@ -39,6 +39,7 @@ public class PlayerTests : GameTest
     public void RegenerationWaitsFromTheLastHitAndStopsAtMax()
     {
         Play();
+        Do("key P\nwait 0.1");
         Health.TakeDamage(8);
         Do("wait 4");
         Health.TakeDamage(4);

@@ -18,6 +18,7 @@ public class WorldTests : GameTest
     public void J1_TaskChainRunsFromFirstAttackToTheEndgame()
     {
         Play();
+        Tough();
         Assert.True(Find("Taskbar").activeSelf);
         Assert.Equal("Watch out!", Title);
         Assert.Equal(3, Bears().Length);
@@ -145,6 +146,7 @@ public class WorldTests : GameTest
     public void OnlyCountedDeathsInAnAttackAdvanceTheChain()
     {
         Play();
+        Tough();
         TaskManager.Instance.RegisterStructureBuilt();
         Assert.Equal("Watch out!", Title);
         Do("key K\nwait 0.1");
@@ -170,6 +172,7 @@ public class WorldTests : GameTest
     public void PSkipsToTheEndgameWhoseWavesFollowTheSchedule()
     {
         Play();
+        Tough();
         Do("key P\nwait 0.1");
         Assert.Empty(Bears());
         foreach (var site in new[] { "Fence", "Fireplace", "Sales Cart", "Upgrade" }) Assert.True(Find(site + " Build Site").activeSelf);
@@ -192,7 +195,7 @@ public class WorldTests : GameTest
         var start = Find("StartSpawnPoint").transform.position;
         var first = Bears().Select(b => b.transform.position).ToList();
         // Spread 4 around the point, plus the few steps walked since.
-        Assert.All(first, p => Assert.True(Vector3.Distance(p, start) <= 4.5f && p.y == 0f));
+        Assert.All(first, p => Assert.True(Vector3.Distance(p, start) <= 4.5f && p.y == 1f));
         for (int i = 0; i < first.Count; i++)
             for (int j = i + 1; j < first.Count; j++)
                 Assert.True(Vector3.Distance(first[i], first[j]) > 1.5f);
