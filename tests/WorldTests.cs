@@ -67,8 +67,10 @@ public class WorldTests : GameTest
         Assert.Equal(0f, bear.healthBar.value);
         Assert.Equal(2, Counted());
         Assert.Contains("Death", bear.GetComponent<Animator>().triggers);
-        var meat = Engine.All.Single(g => g.name == "Meat(Clone)");
-        Assert.Equal(bear.transform.position + Vector3.up, meat.transform.position);
+        // The meat lies where the bear fell, unless the player stands in it and picks it up.
+        var meat = Engine.All.SingleOrDefault(g => g.name == "Meat(Clone)");
+        if (meat) Assert.Equal(bear.transform.position + Vector3.up, meat.transform.position);
+        else Assert.Equal(2, Inv.rawBeefCount);
         Do("wait 3");
         Assert.False(bear);
         Assert.Empty(Engine.errors);
