@@ -109,7 +109,10 @@ public class Inventory : MonoBehaviour
     public void AddCoins(int amount)
     {
         coinsCount += amount;
-        TaskManager.Instance.RegisterCoinsAdded();
+        if (TaskManager.Instance != null)
+        {
+            TaskManager.Instance.RegisterCoinsAdded();
+        }
         ShowStackedPopup(amount, "Coins", Hex("#FFD700"));
     }
 

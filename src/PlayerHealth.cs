@@ -1,6 +1,6 @@
 /*
  * Tracks player health, mirrors it on a HealthBar, regenerates after a pause and ends the run at
- * zero. Each TakeDamage call stops any running regeneration coroutine and starts a new one, so the
+ * zero. Each TakeDamage call while health is above zero stops any running regeneration coroutine and starts a new one, so the
  * regenDelay countdown always starts again from the latest hit. Die tells a GameTimer, if one is
  * found, and then switches scenes. Start and TakeDamage use healthBar without a null check, so it
  * must be assigned.
@@ -37,6 +37,8 @@ public class PlayerHealth : MonoBehaviour
 
     public void TakeDamage(int damage)
     {
+        // A hit after the killing one, before the death scene applies, must not die again.
+        if (currentHealth <= 0) return;
         currentHealth -= damage;
         // For example, 3 health taking 10 damage clamps to 0; negative damage heals but never past
         // maxHealth.

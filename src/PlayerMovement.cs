@@ -76,8 +76,8 @@ public class PlayerMovement : MonoBehaviour
 
     void HandleMouseLook()
     {
-        float mouseX = Input.GetAxis("Mouse X") * mouseSensitivity;
-        float mouseY = Input.GetAxis("Mouse Y") * mouseSensitivity;
+        float mouseX = Input.GetAxis("Mouse X") * mouseSensitivity * Time.deltaTime;
+        float mouseY = Input.GetAxis("Mouse Y") * mouseSensitivity * Time.deltaTime;
 
         // Subtracting makes upward mouse motion tilt the pivot upward; the clamp keeps the pitch
         // between 40 degrees up and 80 degrees down.

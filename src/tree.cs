@@ -21,6 +21,7 @@ public class Tree : MonoBehaviour
 
     public float respawnDelay = 15f;
 
+    private int startHealth;
     private Vector3 startPosition;
     private Quaternion startRotation;
 
@@ -29,6 +30,7 @@ public class Tree : MonoBehaviour
 
     void Start()
     {
+        startHealth = health;
         startPosition = transform.position;
         startRotation = transform.rotation;
 
@@ -85,7 +87,7 @@ public class Tree : MonoBehaviour
         transform.position = startPosition;
         transform.rotation = startRotation;
 
-        health = 3;
+        health = startHealth;
 
         SetTreeVisible(true);
     }

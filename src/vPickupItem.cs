@@ -21,7 +21,9 @@ public class vPickupItem : MonoBehaviour
         {
             // Hiding the renderers instead of destroying the object at once keeps this AudioSource
             // alive long enough to finish the sound.
+            // Disabling the colliders keeps a second touch from playing the sound again.
             foreach (Renderer r in GetComponentsInChildren<Renderer>()) { r.enabled = false; }
+            foreach (Collider c in GetComponentsInChildren<Collider>()) { c.enabled = false; }
             _audioSource.PlayOneShot(_audioClip);
             Destroy(gameObject, _audioClip.length);
         }

@@ -19,14 +19,21 @@ public class PlayerTests : GameTest
         Do("walk 0 1 1 sprint");
         Assert.True(Find("Player").transform.position.z + 5f - walked > 6.5f);
         Assert.True(Get<Animator>("PlayerModel").GetFloat("Speed") > 0.8f);
-        Do("look 0.9 0");
+        Do("look 54 0");
         Assert.Equal(90f, Find("Player").transform.eulerAngles.y, 1);
 
         Health.TakeDamage(30);
         Assert.Equal(70f, Get<Slider>("HealthBar").value);
         Assert.Equal(0.7f, Get<Slider>("HealthBar").normalizedValue, 3);
+        // A second bite before the death scene applies must not die again.
+        var log = new System.IO.StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(log);
         Health.TakeDamage(100);
+        Health.TakeDamage(10);
         Do("wait 0.1");
+        System.Console.SetOut(stdout);
+        Assert.Single(log.ToString().Split('\n'), line => line.Trim() == "Player died");
         Assert.Equal(new[] { "Szene You Died", "Szene Terrain" }, Engine.LoadedScenes);
         Assert.True(Cursor.visible);
         Play();
