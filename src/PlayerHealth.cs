@@ -1,9 +1,9 @@
 /*
  * Tracks player health, mirrors it on a HealthBar, regenerates after a pause and ends the run at
- * zero. Each TakeDamage call while health is above zero stops any running regeneration coroutine and starts a new one, so the
- * regenDelay countdown always starts again from the latest hit. Die tells a GameTimer, if one is
- * found, and then switches scenes. Start and TakeDamage use healthBar without a null check, so it
- * must be assigned.
+ * zero. Each TakeDamage call while health is above zero stops any running regeneration coroutine
+ * and starts a new one, so the regenDelay countdown always starts again from the latest hit. Die
+ * tells a GameTimer, if one is found, and then switches scenes. Start and TakeDamage use healthBar
+ * without a null check, so it must be assigned.
  */
 using System.Collections;
 using UnityEngine;
