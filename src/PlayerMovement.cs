@@ -136,14 +136,14 @@ public class PlayerMovement : MonoBehaviour
     {
         // Speed is scaled to 0.5 for walking and 1 for sprinting, so full walking input sends
         // about 0.5.
-        float direction = Input.GetKey(KeyCode.LeftShift) ? 1f : 0.5f;
+        float speedScale = Input.GetKey(KeyCode.LeftShift) ? 1f : 0.5f;
 
         // Converting to local space makes MoveX the strafe part and MoveY the forward part.
         Vector3 localMove = transform.InverseTransformDirection(currentMove);
 
         animator.SetFloat("MoveX", localMove.x, 0.1f, Time.deltaTime);
         animator.SetFloat("MoveY", localMove.z, 0.1f, Time.deltaTime);
-        animator.SetFloat("Speed", currentMove.magnitude * direction, 0.1f, Time.deltaTime);
+        animator.SetFloat("Speed", currentMove.magnitude * speedScale, 0.1f, Time.deltaTime);
     }
 
     void OnDrawGizmosSelected()
