@@ -518,7 +518,7 @@ public class BearAI : MonoBehaviour
         {
             Instantiate(
                 meatPrefab,
-                transform.position + Vector3.up * 1f,
+                transform.position + Vector3.up,
                 Quaternion.identity
             );
         }

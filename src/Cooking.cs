@@ -153,9 +153,7 @@ public class Cooking : ZoneSystem
     {
         if (fireAudio == null || fireClip == null) return;
 
-        bool cooking = isCooking;
-
-        if (cooking)
+        if (isCooking)
         {
             if (!fireAudio.isPlaying)
             {

@@ -17,10 +17,10 @@ public class Inventory : MonoBehaviour
     public int cookedBeefCount;
     public int coinsCount;
 
-    public TMPro.TextMeshProUGUI woodText;
-    public TMPro.TextMeshProUGUI beefText;
-    public TMPro.TextMeshProUGUI cookedbeefText;
-    public TMPro.TextMeshProUGUI coinsText;
+    public TextMeshProUGUI woodText;
+    public TextMeshProUGUI beefText;
+    public TextMeshProUGUI cookedbeefText;
+    public TextMeshProUGUI coinsText;
 
     public GameObject pickupPopupPrefab;
     public Transform popupCanvas;

@@ -66,9 +66,7 @@ public class Tree : MonoBehaviour
             // new log.
             if (material != null)
             {
-                Renderer[] logRenderers = log.GetComponentsInChildren<Renderer>();
-
-                foreach (Renderer r in logRenderers)
+                foreach (Renderer r in log.GetComponentsInChildren<Renderer>())
                 {
                     r.material = material;
                 }
