@@ -29,10 +29,13 @@ public class PlayerTests : GameTest
         var log = new System.IO.StringWriter();
         var stdout = System.Console.Out;
         System.Console.SetOut(log);
-        Health.TakeDamage(100);
-        Health.TakeDamage(10);
-        Do("wait 0.1");
-        System.Console.SetOut(stdout);
+        try
+        {
+            Health.TakeDamage(100);
+            Health.TakeDamage(10);
+            Do("wait 0.1");
+        }
+        finally { System.Console.SetOut(stdout); }
         Assert.Single(log.ToString().Split('\n'), line => line.Trim() == "Player died");
         Assert.Equal(new[] { "Szene You Died", "Szene Terrain" }, Engine.LoadedScenes);
         Assert.True(Cursor.visible);
